@@ -216,7 +216,7 @@ public class playAudio : MonoBehaviour
     {
         for (int i = 0; i < ENVSources.Count; i++)
         {
-            if (MUSICSources.Contains(ENVSources[i]) && _setup.state >= __state.neutral)
+            if (MUSICSources.Contains(ENVSources[i]) && _setup.state >= setupState.neutral)
             {
                 continue;
             }

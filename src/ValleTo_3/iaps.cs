@@ -187,7 +187,7 @@ public class iaps{
 			state = purchaseState.showMessage;
 		}
 		else if(state == purchaseState.waitForResponse){
-			settings.settings_ads_buyWait.guiTexture.texture = _setup.thisScript.spinningWheel[_setup.spinningWheelInx];
+			settings.settings_ads_buyWait.guiTexture.texture = _setup.thisScript.spinningWheel[(int)_setup.spinningWheelInx];
 		}
 		else if(state == purchaseState.showMessage){
 			if(popups.update()) state = purchaseState.complete;
@@ -223,7 +223,7 @@ public class iaps{
 			state = purchaseState.showMessage;
 		}
 		else if(state == purchaseState.waitForResponse){
-			difficulty.difficultyBuyWait.guiTexture.texture = _setup.thisScript.spinningWheel[_setup.spinningWheelInx];
+			difficulty.difficultyBuyWait.guiTexture.texture = _setup.thisScript.spinningWheel[(int)_setup.spinningWheelInx];
 		}
 		else if(state == purchaseState.showMessage){
 			if(popups.update()) state = purchaseState.complete;

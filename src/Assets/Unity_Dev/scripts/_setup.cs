@@ -128,6 +128,7 @@ public class _setup : MonoBehaviour
 	public static _setup thisScript;
 	public Font textFont;
 	public GameObject GUIRoot;
+	public localizeHolder localizeHolder = new localizeHolder();
 	
 	// fruit
 	public static float postRivergodFishTime;

@@ -43,7 +43,7 @@ public class messages {
 			messages_exit.transform.localScale = Vector3.Lerp(messages_exit.transform.localScale, messages_exit.origScale, Time.deltaTime * 15f);
 		}
 		
-		if (state == messageState.inactive) {
+		if (state == messageState.none) {
 			messagesBar.enabled = true;
 			messagesBar.color = Color.black * 0f;
 			

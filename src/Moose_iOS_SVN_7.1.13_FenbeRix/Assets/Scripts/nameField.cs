@@ -33,7 +33,7 @@ public class nameField :MonoBehaviour {
 			return;
 		shouldBeClosed = true;
 		
-		if (_setup.device != setupDevice.pc)
+		if (_setup.device != deviceType.desktop)
 			keyboard.active = false;
 
 		tempName = cleanString( tempName );
@@ -54,7 +54,7 @@ public class nameField :MonoBehaviour {
 	
 	public static void move() {
 		score.highscore_enterName.transform.localPosition = new Vector3( 0f, 0f, 1000f );
-		if (_setup.device != setupDevice.pc) {
+		if (_setup.device != deviceType.desktop) {
 			float height = (Screen.height - TouchScreenKeyboard.area.height) / Screen.height;
 			score.highscore_enterName.transform.localPosition = new Vector3( 0f, 1f - height / 2f - 0.5f, 1000f );
 		}
@@ -63,7 +63,7 @@ public class nameField :MonoBehaviour {
 	public static void init() {
 		shouldBeClosed = false;
 		
-		if (_setup.device != setupDevice.pc)
+		if (_setup.device != deviceType.desktop)
 			keyboard = TouchScreenKeyboard.Open(nameField.tempName, TouchScreenKeyboardType.Default, false, false);
 	}
 	
@@ -90,7 +90,7 @@ public class nameField :MonoBehaviour {
 		
 		GUI.SetNextControlName("entername");
 		Rect r2 = new Rect( 0, Screen.height - r1.yMax, Screen.width, r1.height );
-		if (_setup.device==setupDevice.pc) {
+		if (_setup.device==deviceType.desktop) {
 			tempName = GUI.TextField( r2, tempName, MAXCHARACTERS, tile );
 		} else {
 			tempName = cleanString( keyboard.text );
@@ -114,7 +114,7 @@ public class nameField :MonoBehaviour {
 		GUIItem current = GUIItem.touchingItem();
 		if ( current == GUIItem.escape || (Event.current.isKey && Event.current.keyCode == KeyCode.Return) )
 					touched = true;
-		if (_setup.device != setupDevice.pc) {
+		if (_setup.device != deviceType.desktop) {
 			if ( !keyboard.active || keyboard.wasCanceled )
 				touched = true;
 		}

@@ -49,9 +49,9 @@ public class popups {
 			message.transform.localScale = Vector3.Lerp( message.transform.localScale, upScale, Time.deltaTime * 15f );
 			messageFader.guiTexture.color = Color.Lerp( messageFader.guiTexture.color, new Color(0f, 0f, 0f, 0.375f), Time.deltaTime * 15f );
 			
-			message.children[0].getChild( "_GUI_message_spinner" ).guiTexture.texture = _setup.thisScript.spinningWheel[_setup.spinningWheelInx];
+			message.children[0].getChild( "_GUI_message_spinner" ).guiTexture.texture = _setup.thisScript.spinningWheel[(int)_setup.spinningWheelInx];
 		}
-		if ( state == msgState.inactive ) {
+		if ( state == msgState.waitForNoInput ) {
 			if ( Time.realtimeSinceStartup - initTime > 0.5f && !control.isTouching() )
 				state = msgState.waitForInput;
 		}
