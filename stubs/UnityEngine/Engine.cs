@@ -22,6 +22,13 @@ namespace UnityEngine {
 			MonoBehaviour m = c as MonoBehaviour;
 			if (m != null) m.StopAllCoroutines();
 		}
+		// Host side: takes a built object tree out of the scene, so it is only a template for Instantiate, as a prefab is.
+		public static GameObject MakePrefab(GameObject g) {
+			objects.Remove(g);
+			foreach (Component c in g.components) components.Remove(c);
+			foreach (Transform t in g.transform) MakePrefab(t.gameObject);
+			return g;
+		}
 		internal static void Activated(GameObject g) {
 			if (!booted) return;
 			foreach (MonoBehaviour m in g.GetComponentsInChildren<MonoBehaviour>()) if (!m.awoken) Awake(m);
