@@ -45,19 +45,17 @@ public class SmartIAP {
 public class SmartIAPListener : MonoBehaviour {
 	public static bool debug = false;
 	static SmartIAPListener current;
-	List<Action> queued = new List<Action>();
-	List<Action> due = new List<Action>();
+	List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
 
 	public void setup(){
 		current = this;
 	}
 	public static void answer(Action a){
-		if(current != null) current.queued.Add(a);
+		if(current != null) current.answers.Add(new KeyValuePair<int, Action>(Time.frameCount, a));
 	}
 	void Update(){
-		List<Action> now = due;
-		due = queued;
-		queued = new List<Action>();
-		foreach(Action a in now) a();
+		List<KeyValuePair<int, Action>> due = answers.FindAll(a => a.Key < Time.frameCount);
+		answers.RemoveAll(a => a.Key < Time.frameCount);
+		foreach(KeyValuePair<int, Action> a in due) a.Value();
 	}
 }

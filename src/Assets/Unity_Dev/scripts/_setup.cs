@@ -1171,6 +1171,7 @@ public class _setup : MonoBehaviour
             else if ( state == setupState.zoomToChar )
             {
             	JMProfiler.Begin("setupState.zoomToChar");
+            	doStable = false;
             	
 				for ( int i = 0; i < mainMenuItems.Count; i++ )
 	        	{
