@@ -80,19 +80,21 @@ public static class Program {
 	// "miss", or why there was no toss. Of the fish a swipe would grab (the game takes the first two fish in its list
 	// near the swipe), it takes the one whose flight comes closest to an antler.
 	public static string toss() {
+		if (!control.canSwipe) return "the game takes no swipes now";
 		hat h = moose.currentHat;
 		List<fish> live = fish.activeFish.FindAll(c => grabbable(c) && c.currentAction is fishAction_attack && c.trans.position.y < -.05f);
 		if (live.Count == 0) return "no fish to toss";
 		List<Vector3> was = live.ConvertAll(c => c.trans.position);
 		Engine.Frame();
 		List<float[]> aims = new List<float[]>();
+		List<Vector3> antlers = h.colliders.ConvertAll(c => c.position).FindAll(c => c.y > -.1f);
 		for (int i = 0; i < live.Count; i++) {
 			Vector3 from = live[i].trans.position * 3 - was[i] * 2;
 			float dis = Mathf.Lerp(0, Mathf.Min(Mathf.Max(0, Vector3.Distance(h.geo.transform.position, from) - .25f), .5f), Mathf.Abs(from.y));
 			float speed = .05f * (1 + dis * .5f);
 			float[] a = { i, 0, float.MaxValue };
 			for (float deg = -55; deg <= 55; deg += .5f) {
-				float m = flight(from, new Vector3(Mathf.Sin(deg * Mathf.Deg2Rad), Mathf.Cos(deg * Mathf.Deg2Rad)) * speed, h);
+				float m = flight(from, new Vector3(Mathf.Sin(deg * Mathf.Deg2Rad), Mathf.Cos(deg * Mathf.Deg2Rad)) * speed, antlers);
 				if (m < a[2]) { a[1] = deg; a[2] = m; }
 			}
 			aims.Add(a);
@@ -120,7 +122,7 @@ public static class Program {
 			Input.SimFinger(true, new Vector2(e.x * Screen.width, e.y * Screen.height));
 			frames(2);
 			Input.SimFinger(false, new Vector2(e.x * Screen.width, e.y * Screen.height));
-			if (!(f.currentAction is fishAction_throw)) { Vector3 q = _setup.cam.WorldToViewportPoint(f.trans.position); q.z = 0; Console.WriteLine($"DBG {f.currentAction} {(f.currentAction as fishAction_attack)?.state} before={before} d={touch.pointLineDist(e, s, q):F3} pred={at} now={q} touches={control.thisScript.activeTouches.Count} active={control.canSwipe}"); return "the swipe missed the fish"; }
+			if (!(f.currentAction is fishAction_throw)) return "the swipe missed the fish";
 			for (int i = 0; i < 150 && f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead; i++) Engine.Frame();
 			return f.currentAction is fishAction_attack || f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead ? "miss" : "hit";
 		}
@@ -133,14 +135,14 @@ public static class Program {
 		return c.type == fishType.fish && (a != null && a.state != fishAttack.ripChunk || t != null && !t.goingUp && !t.dead && c.trans.position.y < -.125f);
 	}
 	// How close a flight from p at velocity v comes to an antler on its way down (the game's throw, frame by frame).
-	static float flight(Vector3 p, Vector3 v, hat h) {
+	static float flight(Vector3 p, Vector3 v, List<Vector3> antlers) {
 		float best = float.MaxValue;
 		bool up = true;
 		for (int i = 0; i < 200 && (up || p.y > -.1f); i++) {
 			p += v;
 			if (up || p.y >= -.05f) v.y -= .115f * Engine.step * Time.timeScale;
 			if (v.y <= 0) up = false;
-			if (v.y < 0) foreach (Transform c in h.colliders) if (c.position.y > -.1f) best = Mathf.Min(best, new Vector2(c.position.x - p.x, c.position.y - p.y).magnitude);
+			if (v.y < 0) foreach (Vector3 c in antlers) best = Mathf.Min(best, new Vector2(c.x - p.x, c.y - p.y).magnitude);
 		}
 		return best;
 	}

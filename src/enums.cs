@@ -59,7 +59,7 @@ public enum achievementType2 {
 public enum setupState {
 	none, playAnimation, animationPreroll, waitForNoInput, waitForInput, bounceButton,
 	changeDifficulty, showScore, showAchievements, showCredits, showSettings, showMessages,
-	showInterstitial, neutral, zoomToChar, gameUI2, waitForPeek, zoomToStool, mooseJump,
+	showInterstitial, neutral, waitForPeek, zoomToStool, mooseJump, zoomToChar, gameUI2,
 	mooseSwimmingPracticeStart, mooseSwimming, loser, mooseSwimming_worried, mooseSacrifice,
 	mooseSwimming_happy, mooseSwimming_panic, mooseSwimming_dying, dumping, mooseDead,
 	mooseDeadEaten, mooseExitWater
