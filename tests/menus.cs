@@ -73,7 +73,7 @@ public class menus {
 		string name = saveData.data.saveName;
 		try {
 			string[] ann = get("NewUser.php?name=Ann").Split('`');
-			Assert.Equal("TRUE", get("AddScore.php?type=Scores_big&id=" + ann[0] + "&score=5000&distance=10.00&hash=" + HighScore.Md5Sum(ann[0] + "500010.00" + ann[1])));
+			Assert.Equal("TRUE", get("AddScore.php?type=Scores_big&id=" + ann[0] + "&score=" + scoreCounter.MAXSCORE + "&distance=10.00&hash=" + HighScore.Md5Sum(ann[0] + scoreCounter.MAXSCORE + "10.00" + ann[1])));
 			saveData.data.hatScores[saveData.hatBigInx] = new hatScore { wins = 3, bestScore = 1234, bestDistance = 9.5f };
 			open("_GUI_center_scoreboards");
 			Program.wait(3);
@@ -136,14 +136,16 @@ public class menus {
 	[Fact]
 	public void achievements_slide_with_unlocked_and_locked_shown_apart() {
 		achievementType was = saveData.data.achievementsUnlocked;
+		var list = achievements.achievementList;
+		int at = achievements.achievementsInx, next = at + 1 < list.Count ? at + 1 : at - 1;
 		try {
-			saveData.data.achievementsUnlocked = achievementType.hat_big;
+			saveData.data.achievementsUnlocked = list[at].type;
 			open("_GUI_center_achievements");
-			Assert.Equal("Beginner's Luck", shown("_GUI_difficulty_list_name"));
-			Program.swipe(600, 200, 100, 200);
+			Assert.Equal(list[at].name, shown("_GUI_difficulty_list_name"));
+			Program.swipe(next > at ? 600 : 100, 200, next > at ? 100 : 600, 200);
 			Program.wait(3);
-			Assert.Equal("Minesweeper  •", shown("_GUI_difficulty_list_name"));
-			Assert.Equal("Get the mango", shown("_GUI_difficulty_list_text"));
+			Assert.Equal(list[next].name + "  •", shown("_GUI_difficulty_list_name"));
+			Assert.Equal(list[next].desc, shown("_GUI_difficulty_list_text"));
 			close("_GUI_difficulty_exit");
 		} finally {
 			leave();
