@@ -226,4 +226,16 @@ public class rules {
 			moose.bloodPixels[9][9] = pix;
 		}
 	}
+
+	[Fact]
+	public void a_splash_moves_the_water_there_and_ripples_out_then_settles_back_to_rest() {
+		Water2D w = _setup.water2D;
+		int mid = w.columns.Length / 2;
+		w.MoveSpring(mid, w.idleFactor * 4);
+		Program.wait(.1f);
+		Assert.NotEqual(1f, w.columns[mid].Height, 3);
+		Assert.NotEqual(1f, w.columns[mid + 2].Height, 4);
+		Program.wait(15);
+		foreach (Water2D.Column c in w.columns) Assert.Equal(1f, c.Height, 3);
+	}
 }

@@ -16,7 +16,7 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width = 640, height = 960;
+		public static int width = 960, height = 640;
 		public static float dpi = 160;
 		public static bool sleepTimeout;
 	}
