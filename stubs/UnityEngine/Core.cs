@@ -6,59 +6,17 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public class Object {
-		internal bool destroyed;
 		string _name = "";
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags;
 
-		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
-		public static bool operator ==(Object a, Object b) {
-			bool an = IsNull(a), bn = IsNull(b);
-			if (an || bn) return an && bn;
-			return ReferenceEquals(a, b);
-		}
-		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && IsNull(this); }
-		public override int GetHashCode() { return base.GetHashCode(); }
+		public static implicit operator bool(Object o) { return (object)o != null; }
 		public override string ToString() { return name; }
-
-		protected virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 
 		public static Object Instantiate(Object original) {
 			if (original is GameObject) return ((GameObject)original).Clone(null);
-			if (original is Component) {
-				Component c = (Component)original;
-				GameObject copy = c.gameObject.Clone(null);
-				return copy.components[c.gameObject.components.IndexOf(c)];
-			}
-			return original.CloneObject();
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Object o = Instantiate(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-		public static void Destroy(Object o) {
-			if (IsNull(o)) return;
-			if (o is GameObject) ((GameObject)o).DestroyTree();
-			else if (o is Transform) ((Transform)o).gameObject.DestroyTree();
-			else if (o is Component) { Component c = (Component)o; c.gameObject.components.Remove(c); c.destroyed = true; Engine.Remove(c); }
-			else o.destroyed = true;
-		}
-		public static void Destroy(Object o, float t) { Destroy(o); }
-		public static void DestroyImmediate(Object o) { Destroy(o); }
-		public static void DontDestroyOnLoad(Object o) { }
-		public static T FindObjectOfType<T>() where T : Object {
-			foreach (Component c in Engine.components) if (c is T && c.gameObject.activeInHierarchy) return c as T;
-			return null;
+			return (Object)original.MemberwiseClone();
 		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 4 }
 
 	public class GameObject : Object {
 		internal List<Component> components = new List<Component>();
@@ -85,7 +43,7 @@ namespace UnityEngine {
 
 		public bool activeSelf { get { return activeSelfValue; } }
 		public bool activeInHierarchy {
-			get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) {
@@ -94,10 +52,6 @@ namespace UnityEngine {
 				if (activeInHierarchy) Engine.Activated(this);
 			}
 			activeSelfValue = value;
-		}
-		public void SetActiveRecursively(bool value) {
-			SetActive(value);
-			foreach (Transform c in transform) c.gameObject.SetActiveRecursively(value);
 		}
 
 		public Component AddComponent(Type t) {
@@ -141,7 +95,6 @@ namespace UnityEngine {
 			CollectInChildren(t, l, includeInactive);
 			return l.ToArray();
 		}
-		public T GetComponentInChildren<T>() where T : Component { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : null; }
 
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
@@ -165,10 +118,6 @@ namespace UnityEngine {
 			foreach (GameObject g in Engine.objects) if (g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) {
-			foreach (GameObject g in Engine.objects) if (g.tag == tag && g.activeInHierarchy) return g;
-			return null;
-		}
 
 		internal GameObject Clone(Transform parent) {
 			GameObject g = new GameObject(name);
@@ -189,17 +138,6 @@ namespace UnityEngine {
 		void RegisterTree() {
 			foreach (Component c in components) if (!(c is Transform)) Engine.Add(c);
 			foreach (Transform ch in transform.children) ch.gameObject.RegisterTree();
-		}
-		internal void DestroyTree() {
-			if (transform.parent != null) transform.parent.children.Remove(transform);
-			transform.parentT = null;
-			MarkDestroyed();
-		}
-		void MarkDestroyed() {
-			destroyed = true;
-			Engine.objects.Remove(this);
-			foreach (Component c in components) { c.destroyed = true; Engine.Remove(c); }
-			foreach (Transform ch in transform.children) ch.gameObject.MarkDestroyed();
 		}
 	}
 
@@ -223,7 +161,6 @@ namespace UnityEngine {
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type t) { return gameObject.GetComponentsInChildren(t); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return gameObject.GetComponentsInChildren(t, includeInactive); }
-		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 
 		internal virtual void Tick(float dt) { }
 		internal virtual Component CopyFor(GameObject g) {
@@ -263,13 +200,8 @@ namespace UnityEngine {
 	}
 
 	public class YieldInstruction { }
-	public class WaitForSeconds : YieldInstruction {
-		internal float seconds;
-		public WaitForSeconds(float s) { seconds = s; }
-	}
 	public class Coroutine : YieldInstruction {
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal float waitUntil;
 		internal WWW waitFor;
 		internal bool done;
 	}
@@ -277,7 +209,6 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal List<Coroutine> coroutines = new List<Coroutine>();
 		internal bool awoken, started;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			Coroutine c = new Coroutine();
@@ -287,8 +218,6 @@ namespace UnityEngine {
 			return c;
 		}
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
-		public void StopCoroutine(Coroutine c) { c.done = true; coroutines.Remove(c); }
-		public static void print(object message) { Debug.Log(message); }
 		internal override Component CopyFor(GameObject g) {
 			MonoBehaviour m = (MonoBehaviour)base.CopyFor(g);
 			m.coroutines = new List<Coroutine>();
@@ -308,7 +237,6 @@ namespace UnityEngine {
 			get { return parentT; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 pos = position; Quaternion rot = rotation;
 			SetParentLocal(p);
@@ -320,8 +248,6 @@ namespace UnityEngine {
 			if (p != null) p.children.Add(this);
 		}
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public Transform Find(string n) {
 			Transform t = this;
@@ -333,9 +259,6 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public Transform FindChild(string n) { return Find(n); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
 		public Matrix4x4 localToWorldMatrix {
 			get {
@@ -361,27 +284,8 @@ namespace UnityEngine {
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(Vector3 p) { return localToWorldMatrix.inverse.MultiplyPoint3x4(p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Translate(Vector3 d) { position += rotation * d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Translate(Vector3 d, Space s) { if (s == Space.World) position += d; else Translate(d); }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler, Space s) { if (s == Space.World) rotation = Quaternion.Euler(euler) * rotation; else Rotate(euler); }
-		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
-		public void LookAt(Vector3 target, Vector3 up) { Vector3 d = target - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, up); }
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		internal override Component CopyFor(GameObject g) { throw new InvalidOperationException(); }
 	}
 
-	public enum Space { World, Self }
 }

@@ -17,11 +17,6 @@ namespace UnityEngine {
 			MonoBehaviour m = c as MonoBehaviour;
 			if (booted && m != null && c.gameObject.activeInHierarchy) Awake(m);
 		}
-		internal static void Remove(Component c) {
-			components.Remove(c);
-			MonoBehaviour m = c as MonoBehaviour;
-			if (m != null) m.StopAllCoroutines();
-		}
 		// Host side: takes a built object tree out of the scene, so it is only a template for Instantiate, as a prefab is.
 		public static GameObject MakePrefab(GameObject g) {
 			objects.Remove(g);
@@ -53,7 +48,7 @@ namespace UnityEngine {
 		}
 		static void Awake(MonoBehaviour m) { m.awoken = true; Call(m, "Awake"); }
 
-		static bool Live(Component c) { return !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).enabled); }
+		static bool Live(Component c) { return c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).enabled); }
 
 		public static void Boot() {
 			booted = true;
@@ -98,7 +93,6 @@ namespace UnityEngine {
 			foreach (Component c in components.ToArray()) if (Live(c)) c.Tick(Time.deltaTime);
 			Event.current = new Event();
 			Each("OnGUI");
-			Input.EndFrame();
 		}
 
 		public static void Run(float seconds) {
@@ -108,15 +102,13 @@ namespace UnityEngine {
 		internal static void Step(Coroutine co) {
 			if (co.done) return;
 			if (co.waitFor != null && !co.waitFor.isDone) return;
-			if (co.waitUntil > Time.time) return;
 			co.waitFor = null;
 			while (co.stack.Count > 0) {
 				IEnumerator e = co.stack.Peek();
 				if (!e.MoveNext()) { co.stack.Pop(); continue; }
 				object y = e.Current;
 				if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
-				if (y is WaitForSeconds) co.waitUntil = Time.time + ((WaitForSeconds)y).seconds;
-				else if (y is WWW) co.waitFor = (WWW)y;
+				if (y is WWW) co.waitFor = (WWW)y;
 				return;
 			}
 			co.done = true;

@@ -13,32 +13,21 @@ namespace UnityEngine {
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Shader shader;
-		public Vector2 mainTextureOffset, mainTextureScale = new Vector2(1, 1);
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material() { }
 		public Material(Material m) { color = m.color; mainTexture = m.mainTexture; shader = m.shader; name = m.name; }
-		public void SetColor(string n, Color c) { props[n] = c; }
-		public Color GetColor(string n) { object o; return props.TryGetValue(n, out o) ? (Color)o : color; }
-		public void SetFloat(string n, float f) { props[n] = f; }
-		public float GetFloat(string n) { object o; return props.TryGetValue(n, out o) ? (float)o : 0; }
 		public void SetTexture(string n, Texture t) { props[n] = t; }
 		public void SetTextureOffset(string n, Vector2 o) { props[n + "_offset"] = o; }
 	}
 	public class Texture : Object {
 		public int width = 1, height = 1;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { ARGB32, RGB24, RGBA32, Alpha8 }
 	public class Texture2D : Texture {
 		Color[] pixels;
 		public Texture2D(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 		public Texture2D(int w, int h, TextureFormat f, bool mip) : this(w, h) { }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] c) { pixels = (Color[])c.Clone(); }
 		public void SetPixels(int x, int y, int w, int h, Color[] c) {
 			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, c[j * w + i]);
@@ -50,7 +39,6 @@ namespace UnityEngine {
 	public class AudioClip : Object {
 		public float length = 1;
 		public int frequency = 44100;
-		public int samples { get { return (int)(length * frequency); } }
 		public AudioClip() { }
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
@@ -75,8 +63,6 @@ namespace UnityEngine {
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { playing = paused = false; time = 0; }
 		public void Pause() { paused = true; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		internal override void Tick(float dt) {
 			if (!isPlaying || clip == null || AudioListener.pause && !ignoreListenerPause) return;
 			time += Time.unscaledDeltaTime * Mathf.Abs(pitch);
@@ -90,7 +76,6 @@ namespace UnityEngine {
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 5 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public class AnimationClip : Object {
 		public float length = 1;
@@ -106,7 +91,6 @@ namespace UnityEngine {
 		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
 		internal float fadeTarget = -1, fadeSpeed;
 		internal bool queued;
 		public float length { get { return clip.length; } }
@@ -119,7 +103,6 @@ namespace UnityEngine {
 	public class Animation : Behaviour, IEnumerable {
 		List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public void AddClip(AnimationClip c, string name) {
@@ -131,7 +114,6 @@ namespace UnityEngine {
 		public AnimationState this[string name] {
 			get { foreach (AnimationState s in states) if (s.name == name) return s; return null; }
 		}
-		public int GetClipCount() { return states.Count; }
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 		public bool isPlaying { get { foreach (AnimationState s in states) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -173,17 +155,10 @@ namespace UnityEngine {
 			else { s.queued = true; s.fadeSpeed = fade > 0 ? 1 / fade : 1000; }
 			return s;
 		}
-		public AnimationState PlayQueued(string name) { return CrossFadeQueued(name, 0, QueueMode.CompleteOthers); }
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; s.queued = false; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; s.queued = false; } }
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() { }
-		public void Blend(string name, float target, float fade) {
-			AnimationState s = this[name];
-			if (s == null) return;
-			s.enabled = true; s.fadeTarget = target; s.fadeSpeed = fade > 0 ? 1 / fade : 1000;
-		}
 
 		internal override void Tick(float dt) {
 			foreach (AnimationState s in states) {
@@ -250,24 +225,13 @@ namespace UnityEngine {
 			}
 		}
 		public int[] GetTriangles(int submesh) { return (int[])triangles.Clone(); }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-		protected override Object CloneObject() {
-			Mesh m = (Mesh)base.CloneObject();
-			m.vertices = (Vector3[])vertices.Clone(); m.normals = (Vector3[])normals.Clone(); m.uv = (Vector2[])uv.Clone();
-			return m;
-		}
 	}
 
 	public class Renderer : Component {
 		public bool enabled = true;
 		public Material sharedMaterial;
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] sharedMaterials { get { return new Material[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
-		public bool castShadows, receiveShadows;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -278,8 +242,6 @@ namespace UnityEngine {
 	public class SkinnedMeshRenderer : Renderer {
 		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
-		public Transform rootBone;
-		public Bounds localBounds;
 		public bool updateWhenOffscreen;
 		// Each vertex follows its first bone from the bind pose; without bones the mesh moves with the renderer's transform.
 		public void BakeMesh(Mesh m) {
@@ -313,13 +275,9 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5, depth;
+		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 5;
 		public bool orthographic;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public Color backgroundColor;
-		public int cullingMask = -1;
 		public static Camera main {
 			get {
 				foreach (Component c in Engine.components) if (c is Camera && c.gameObject.tag == "MainCamera" && c.gameObject.activeInHierarchy) return (Camera)c;
@@ -362,10 +320,8 @@ namespace UnityEngine {
 		public Font font;
 		public int fontSize;
 		public FontStyle fontStyle;
-		public TextAnchor anchor = TextAnchor.MiddleCenter;
 		public TextAlignment alignment;
 		public Vector2 pixelOffset;
-		public float lineSpacing = 1;
 		public Material material;
 		public Rect GetScreenRect() { return ScreenRect(new Rect(pixelOffset.x, pixelOffset.y, 0, 0), (text ?? "").Length * 12, 24); }
 	}
@@ -383,13 +339,13 @@ namespace UnityEngine {
 
 	public struct Particle {
 		public Vector3 position, velocity;
-		public float energy, startEnergy, size;
+		public float energy, size;
 		public Color color;
 	}
 	public class ParticleEmitter : Component {
-		public bool emit, enabled = true, useWorldSpace = true;
+		public bool enabled = true, useWorldSpace = true;
 		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 1, maxEnergy = 1, minEmission, maxEmission;
-		public Vector3 worldVelocity, localVelocity, rndVelocity;
+		public Vector3 worldVelocity, localVelocity;
 		public List<Particle> live = new List<Particle>();
 		public int particleCount { get { return live.Count; } }
 		public Particle[] particles { get { return live.ToArray(); } set { live = new List<Particle>(value); } }
@@ -399,7 +355,7 @@ namespace UnityEngine {
 				Particle p = new Particle();
 				p.position = transform.position;
 				p.velocity = worldVelocity + transform.rotation * localVelocity;
-				p.energy = p.startEnergy = Random.Range(minEnergy, maxEnergy);
+				p.energy = Random.Range(minEnergy, maxEnergy);
 				p.size = Random.Range(minSize, maxSize);
 				p.color = Color.white;
 				live.Add(p);
@@ -407,7 +363,7 @@ namespace UnityEngine {
 		}
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) {
 			Particle p = new Particle();
-			p.position = pos; p.velocity = velocity; p.size = size; p.energy = p.startEnergy = energy; p.color = color;
+			p.position = pos; p.velocity = velocity; p.size = size; p.energy = energy; p.color = color;
 			live.Add(p);
 		}
 		public void ClearParticles() { live.Clear(); }
@@ -432,7 +388,6 @@ namespace UnityEngine {
 	}
 	public class GUIStyleState {
 		public Color textColor = Color.white;
-		public Texture2D background;
 	}
 	public class GUIStyle {
 		public Font font;
@@ -467,12 +422,9 @@ namespace UnityEngine {
 	public static class GUI {
 		public static GUISkin skin = new GUISkin();
 		public static Color color = Color.white;
-		public static int depth;
 		static string next, focused;
-		public static Dictionary<string, Rect> drawn = new Dictionary<string, Rect>();
 		public static void SetNextControlName(string n) { next = n; }
 		public static void FocusControl(string n) { focused = n; }
-		public static string GetNameOfFocusedControl() { return focused ?? ""; }
 		// Keyboard typing reaches the focused text field through Event.current.character.
 		public static string TextField(Rect r, string text, int maxLength, GUIStyle style) {
 			string n = next; next = null;
@@ -487,6 +439,5 @@ namespace UnityEngine {
 		public static void Label(Rect r, string text, GUIStyle style) { next = null; }
 		public static void Label(Rect r, string text) { next = null; }
 		public static bool Button(Rect r, string text) { next = null; return false; }
-		public static void DrawTexture(Rect r, Texture t) { }
 	}
 }

@@ -11,14 +11,10 @@ namespace UnityEngine {
 		public static float time, deltaTime, unscaledDeltaTime, fixedDeltaTime = 0.02f, realtimeSinceStartup;
 		public static float timeScale = 1;
 		public static int frameCount;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 	}
 
 	public static class Screen {
 		public static int width = 960, height = 640;
-		public static float dpi = 160;
-		public static bool sleepTimeout;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -27,7 +23,6 @@ namespace UnityEngine {
 		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -39,8 +34,6 @@ namespace UnityEngine {
 		static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), downKeys = new HashSet<KeyCode>();
 		static Touch[] current = new Touch[0];
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
-		public static string inputString = "";
 
 		// Host side: where the one simulated finger is, and whether it is down.
 		public static void SimFinger(bool down, Vector2 screenPos) { simDown = down; simPos = screenPos; }
@@ -59,24 +52,17 @@ namespace UnityEngine {
 				t.position = simPos;
 				t.deltaPosition = simPos - prev;
 				t.deltaTime = Time.unscaledDeltaTime;
-				t.tapCount = 1;
 				t.phase = !wasDown ? TouchPhase.Began : !fingerDown ? TouchPhase.Ended : t.deltaPosition.magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
 				if (!wasDown) t.deltaPosition = Vector2.zero;
 				current = new Touch[] { t };
 			} else current = new Touch[0];
 		}
-		internal static void EndFrame() { }
 
 		public static int touchCount { get { return current.Length; } }
-		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
 		public static Touch GetTouch(int i) { return current[i]; }
 		public static bool GetMouseButton(int b) { return b == 0 && fingerDown; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && fingerDown && !wasDown; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && !fingerDown && wasDown; }
 		public static bool GetKeyDown(KeyCode k) { return downKeys.Contains(k); }
-		public static bool GetKey(KeyCode k) { return downKeys.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool anyKeyDown { get { return downKeys.Count > 0 || GetMouseButtonDown(0); } }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -85,9 +71,7 @@ namespace UnityEngine {
 		public static TouchScreenKeyboard visibleKeyboard;
 		public string text;
 		public bool done, wasCanceled, active;
-		public static bool hideInput;
 		public static Rect area { get { return visibleKeyboard != null && visibleKeyboard.active ? new Rect(0, 0, Screen.width, Screen.height * 0.4f) : new Rect(0, 0, 0, 0); } }
-		public static bool visible { get { return area.height > 0; } }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection, bool multiline) {
 			visibleKeyboard = new TouchScreenKeyboard();
 			visibleKeyboard.text = text;
@@ -104,25 +88,16 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
 
 	public static class Application {
 		public static int targetFrameRate = -1;
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-		public static bool isEditor = false;
-		public static string persistentDataPath = Path.GetTempPath();
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 		public static void CaptureScreenshot(string file) { Console.WriteLine("CaptureScreenshot: " + file); }
-		public static void Quit() { }
 	}
 
 	public static class Debug {
 		public static bool isDebugBuild = true;
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
-		public static void LogError(object message) { Console.WriteLine(message); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	public static class PlayerPrefs {
@@ -154,14 +129,11 @@ namespace UnityEngine {
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { string v; return Prefs().TryGetValue(k, out v) ? v : d; }
 		public static void SetString(string k, string v) { Prefs()[k] = v; Save(); }
-		public static int GetInt(string k) { return GetInt(k, 0); }
-		public static int GetInt(string k, int d) { int v; return int.TryParse(GetString(k, ""), out v) ? v : d; }
-		public static void SetInt(string k, int v) { SetString(k, v.ToString()); }
 		public static void DeleteKey(string k) { Prefs().Remove(k); Save(); }
 		public static void DeleteAll() { Prefs().Clear(); Save(); }
 	}
 
-	public class WWW : IDisposable {
+	public class WWW {
 		static readonly HttpClient client = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<string> task;
 		public string url;
@@ -190,7 +162,6 @@ namespace UnityEngine {
 		public string text { get { return isDone ? task.Result : ""; } }
 		public string error { get { return isDone ? err : null; } }
 		public float progress { get { return isDone ? 1 : 0; } }
-		public void Dispose() { }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 	}
 }
