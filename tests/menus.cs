@@ -34,6 +34,16 @@ public class menus {
 		int i = s.IndexOf(line);
 		return i >= 0 && i + 1 < s.Count ? s[i + 1] : null;
 	}
+	// Taps the button, reads the store's message, and closes it with a tap.
+	static string message(string button) {
+		Assert.True(Program.tap(button));
+		Program.wait(3);
+		string text = shown("_GUI_message_text");
+		Program.tap("_GUI_message");
+		Program.wait(2);
+		Assert.Null(shown("_GUI_message_text"));
+		return text;
+	}
 	static string stat(string name) { return after("_GUI_highscores_stat: " + name); }
 	static string get(string page) { return http.GetStringAsync(game.server + page).Result; }
 
@@ -51,12 +61,7 @@ public class menus {
 			Program.wait(3);
 			Assert.Equal("Mag-neato •", shown("_GUI_difficulty_list_name"));
 			Assert.Equal(hatType.big, moose.currentHat.type);
-			Assert.True(Program.tap("_GUI_difficulty_list_buy"));
-			Program.wait(3);
-			Assert.StartsWith("Purchase failed:", shown("_GUI_message_text"));
-			Program.tap("_GUI_message");
-			Program.wait(2);
-			Assert.Null(shown("_GUI_message_text"));
+			Assert.StartsWith("Purchase failed:", message("_GUI_difficulty_list_buy"));
 			Assert.Equal((hatType)0, saveData.data.hatsUnlocked & hatType.magnet);
 			Assert.Equal("BUY", shown("_GUI_difficulty_list_buy"));
 			close("_GUI_difficulty_exit");
@@ -214,21 +219,11 @@ public class menus {
 	public void settings_no_ads_fails_unpaid_restores_and_once_paid_toggles_ads() {
 		try {
 			open("_GUI_settings");
-			Assert.True(Program.tap("_GUI_settings_ads_buy"));
-			Program.wait(3);
-			Assert.StartsWith("Purchase failed:", shown("_GUI_message_text"));
-			Program.tap("_GUI_message");
-			Program.wait(2);
-			Assert.Null(shown("_GUI_message_text"));
+			Assert.StartsWith("Purchase failed:", message("_GUI_settings_ads_buy"));
 			Assert.False(saveData.data.adsDisabledUnlocked);
 			Assert.Equal("BUY NO ADS", shown("_GUI_settings_ads_buy"));
 
-			Assert.True(Program.tap("_GUI_settings_restore"));
-			Program.wait(3);
-			Assert.Equal("Purchases restored!", shown("_GUI_message_text"));
-			Program.tap("_GUI_message");
-			Program.wait(2);
-			Assert.Null(shown("_GUI_message_text"));
+			Assert.Equal("Purchases restored!", message("_GUI_settings_restore"));
 
 			SmartIAP.testPaySku("disable_all_ads");
 			Assert.True(Program.tap("_GUI_settings_ads_buy"));
