@@ -49,7 +49,7 @@ public static class scene {
 		"_GUI_messages_page1_img _GUI x .3 .2 100 100", "_GUI_messages_page1_text _GUI t .6 .2 0 0 Welcome to Jungle Moose!",
 		"_GUI_message _GUI x .5 .5 500 200", "_GUI_message_box _GUI_message e 0 0 0 0", "_GUI_message_text _GUI_message_box t 0 .03 0 0",
 		"_GUI_message_spinner _GUI_message_box x 0 -.08 40 40",
-		"_GUI_achievements_popup _GUI e .5 0 0 0", "_GUI_achievements_popup_backdrop _GUI_achievements_popup xb 0 .87 640 90",
+		"_GUI_achievements_popup - e .5 0 0 0", "_GUI_achievements_popup_backdrop _GUI_achievements_popup xb 0 .87 640 90",
 		"_GUI_achievements_popup_icon _GUI_achievements_popup x -.28 .87 64 64", "_GUI_achievements_popup_nameparent _GUI_achievements_popup e .05 .87 0 0",
 		"_GUI_achievements_popup_name _GUI_achievements_popup_nameparent t 0 0 0 0",
 		"GUI_app_store _GUI x .1 .1 64 64", "GUI_change_name _GUI x .1 .1 64 64",

@@ -80,8 +80,10 @@ public class menus {
 			string[] ann = get("NewUser.php?name=Ann").Split('`');
 			Assert.Equal("TRUE", get("AddScore.php?type=Scores_big&id=" + ann[0] + "&score=" + scoreCounter.MAXSCORE + "&distance=10.00&hash=" + HighScore.Md5Sum(ann[0] + scoreCounter.MAXSCORE + "10.00" + ann[1])));
 			saveData.data.hatScores[saveData.hatBigInx] = new hatScore { wins = 3, bestScore = 1234, bestDistance = 9.5f };
+			Assert.Equal("Anonymoose", name);
 			open("_GUI_center_scoreboards");
-			Program.wait(3);
+			for (int i = 0; i < 32 && !game.onScreen("Anonymooose!"); i++) Program.wait(.25f);
+			Assert.Equal("Anonymous? Anonymooose! / Click \"NAME\" to choose a real name!", shown("_GUI_achievements_popup_name"));
 			Assert.True(game.onScreen("_GUI_highscores_hat1 [_GUI_hat_practice]"));
 			Assert.Null(shown("_GUI_highscores_left"));
 			Assert.True(Program.tap("_GUI_highscores_right"));
@@ -98,6 +100,7 @@ public class menus {
 			Program.type("  Bob`\t ");
 			Program.wait(3);
 			Assert.Equal("Bob", saveData.data.saveName);
+			Assert.False(game.onScreen("Anonymooose!"));
 			Assert.True(game.onScreen("_GUI_highscores_value: Bob"));
 			Assert.Equal("_GUI_highscores_name: Bob", after("_GUI_highscores_number: 2"));
 
