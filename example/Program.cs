@@ -76,13 +76,13 @@ public static class Program {
 		frames(2);
 	}
 
-	// Swipes up through a live fish, aimed so that its flight comes down on an antler, and plays until it lands: "hit",
-	// "miss", or why there was no toss. Of the fish a swipe would grab (the game takes the first two fish in its list
-	// near the swipe), it takes the one whose flight comes closest to an antler.
+	// Swipes up through a live fish (or a river god's eye, when one can be jabbed), aimed so that its flight comes down on
+	// an antler, and plays until it lands: "hit", "miss", or why there was no toss. Of the fish a swipe would grab (the
+	// game takes the first two fish in its list near the swipe), it takes the one whose flight comes closest to an antler.
 	public static string toss() {
 		if (!control.canSwipe) return "the game takes no swipes now";
 		hat h = moose.currentHat;
-		List<fish> live = fish.activeFish.FindAll(c => grabbable(c) && c.currentAction is fishAction_attack && c.trans.position.y < -.05f);
+		List<fish> live = fish.activeFish.FindAll(c => grabbable(c) && (c.currentAction is fishAction_attack && c.trans.position.y < -.05f || c.currentAction is fishAction_eyeball));
 		if (live.Count == 0) return "no fish to toss";
 		List<Vector3> was = live.ConvertAll(c => c.trans.position);
 		Engine.Frame();
@@ -91,7 +91,7 @@ public static class Program {
 		for (int i = 0; i < live.Count; i++) {
 			Vector3 from = live[i].trans.position * 3 - was[i] * 2;
 			float dis = Mathf.Lerp(0, Mathf.Min(Mathf.Max(0, Vector3.Distance(h.geo.transform.position, from) - .25f), .5f), Mathf.Abs(from.y));
-			float speed = .05f * (1 + dis * .5f);
+			float speed = .05f * (1 + dis * .5f) * (_setup.state == setupState.mooseSacrifice ? 1.15f : 1);
 			float[] a = { i, 0, float.MaxValue };
 			for (float deg = -55; deg <= 55; deg += .5f) {
 				float m = flight(from, new Vector3(Mathf.Sin(deg * Mathf.Deg2Rad), Mathf.Cos(deg * Mathf.Deg2Rad)) * speed, antlers);
@@ -101,38 +101,41 @@ public static class Program {
 		}
 		aims.Sort((x, y) => x[2].CompareTo(y[2]));
 		foreach (float[] a in aims) {
+			if (a[2] > h.collDist * .6f) return "no fish in reach of the hat";
 			fish f = live[(int)a[0]];
 			Vector3 at = _setup.cam.WorldToViewportPoint(f.trans.position * 3 - was[(int)a[0]] * 2);
-			Vector3 dir = new Vector3(-Mathf.Sin(a[1] * Mathf.Deg2Rad), Mathf.Cos(a[1] * Mathf.Deg2Rad)) * .075f;
-			Vector3 s = at - dir, e = at + dir;
-			s.z = e.z = 0;
-			int before = 0;
-			foreach (fish c in fish.activeFish) {
-				if (c == f) break;
-				int k = live.IndexOf(c);
-				fishAction_throw t = c.currentAction as fishAction_throw;
-				Vector3 v = _setup.cam.WorldToViewportPoint(k >= 0 ? c.trans.position * 3 - was[k] * 2 : t != null ? c.trans.position + t.velocity * 2 : c.trans.position);
-				v.z = 0;
-				if (touch.pointLineDist(e, s, v) < control.touchDist) before++;
+			Vector3 dir = new Vector3(-Mathf.Sin(a[1] * Mathf.Deg2Rad), Mathf.Cos(a[1] * Mathf.Deg2Rad)) * .03f;
+			at.z = dir.z = 0;
+			foreach (float o in new[] { 0, .9f, -.9f }) {
+				Vector3 s = at + dir * (o - 1), e = at + dir * (o + 1);
+				int before = 0;
+				foreach (fish c in fish.activeFish) {
+					if (c == f) break;
+					int k = live.IndexOf(c);
+					fishAction_throw t = c.currentAction as fishAction_throw;
+					Vector3 v = _setup.cam.WorldToViewportPoint(k >= 0 ? c.trans.position * 3 - was[k] * 2 : t != null ? c.trans.position + t.velocity * 2 : c.trans.position);
+					v.z = 0;
+					if (touch.pointLineDist(e, s, v) < control.touchDist) before += c.type == fishType.eyeball && grabbable(c) ? 2 : 1;
+				}
+				if (before > 1) continue;
+				Input.SimFinger(true, new Vector2(s.x * Screen.width, s.y * Screen.height));
+				Engine.Frame();
+				Input.SimFinger(true, new Vector2(e.x * Screen.width, e.y * Screen.height));
+				frames(2);
+				Input.SimFinger(false, new Vector2(e.x * Screen.width, e.y * Screen.height));
+				if (!(f.currentAction is fishAction_throw)) return "the swipe missed the fish";
+				for (int i = 0; i < 150 && f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead; i++) Engine.Frame();
+				return f.currentAction is fishAction_attack || f.currentAction is fishAction_eyeball || f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead ? "miss" : "hit";
 			}
-			if (a[2] > h.collDist * .6f) return "no fish in reach of the hat";
-			if (before > 1) continue;
-			Input.SimFinger(true, new Vector2(s.x * Screen.width, s.y * Screen.height));
-			Engine.Frame();
-			Input.SimFinger(true, new Vector2(e.x * Screen.width, e.y * Screen.height));
-			frames(2);
-			Input.SimFinger(false, new Vector2(e.x * Screen.width, e.y * Screen.height));
-			if (!(f.currentAction is fishAction_throw)) return "the swipe missed the fish";
-			for (int i = 0; i < 150 && f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead; i++) Engine.Frame();
-			return f.currentAction is fishAction_attack || f.currentAction is fishAction_throw && !((fishAction_throw)f.currentAction).dead ? "miss" : "hit";
 		}
 		return "no fish a swipe could single out";
 	}
-	// Whether a swipe over the fish grabs it (as touch.checkTouchingFish decides for fish).
+	// Whether a swipe over the fish grabs it (as touch.checkTouchingFish decides).
 	static bool grabbable(fish c) {
 		fishAction_attack a = c.currentAction as fishAction_attack;
 		fishAction_throw t = c.currentAction as fishAction_throw;
-		return c.type == fishType.fish && (a != null && a.state != fishAttack.ripChunk || t != null && !t.goingUp && !t.dead && c.trans.position.y < -.125f);
+		return c.type == fishType.fish && (a != null && a.state != fishAttack.ripChunk || t != null && !t.goingUp && !t.dead && c.trans.position.y < -.125f)
+			|| c.currentAction is fishAction_eyeball && fish.canDetach && moose.currentHat.hitCount <= 0;
 	}
 	// How close a flight from p at velocity v comes to an antler on its way down (the game's throw, frame by frame).
 	static float flight(Vector3 p, Vector3 v, List<Vector3> antlers) {

@@ -258,7 +258,7 @@ public static class scene {
 		anim(god, "eye_open1 eye_open2 eye_open3 eye_open4 eye_open5 idle_01* eyes_open moose_grab moose_grab_slow moose_eat burp eye_jab shiver roar_start roar* pain");
 		obj("rivergod_mouth", god, 0, .3f, .1f);
 		obj("rivergod_throat", god, 0, .25f, .1f);
-		for (int i = 1; i <= 5; i++) obj("rivergod_eyeball" + i, obj("rivergod_eye_root_" + i, god, -.4f + .2f * (i - 1), .5f));
+		for (int i = 1; i <= 5; i++) obj("rivergod_eyeball" + i, obj("rivergod_eye_root_" + i, god, -.6f + .3f * (i - 1), -.6f));
 
 		GameObject fishGeo, deadFish, gore, hatsGeo;
 		s.fruit = buildPrefabs(out fishGeo, out deadFish, out gore, out hatsGeo);

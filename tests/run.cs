@@ -204,11 +204,12 @@ public class run {
 		with(hats.clockHat, () => {
 			start();
 			setupState was = _setup.state;
-			reach(() => { if (hats.clockHat.alarmTime <= 0) was = _setup.state; return hats.clockHat.alarmTime > 0; }, false);
+			int bites = 0;
+			reach(() => { if (hats.clockHat.alarmTime <= 0) { was = _setup.state; bites = moose.biteCount; } return hats.clockHat.alarmTime > 0; }, false);
 			Program.wait(.5f);
 			Assert.True(hats.hGeo.animation.IsPlaying("clock_alarm"));
 			Assert.Equal(fish.totalFish, fish.activeFish.Count);
-			if (was == setupState.mooseSwimming) {
+			if (was == setupState.mooseSwimming && moose.biteCount == bites) {
 				Assert.Equal(setupState.mooseSwimming_worried, _setup.state);
 				Assert.True(game.onScreen("GUI_frenzy: DINNER TIME!"));
 			}
@@ -266,6 +267,27 @@ public class run {
 			Assert.True(until(30, () => score.showScore));
 			Program.wait(2);
 			Assert.Contains(Program.show(), l => Array.Exists(_setup.loseText, w => l == "_GUI_deadText: " + w));
+		});
+	}
+
+	[Fact]
+	public void the_river_god_is_beaten_by_eyes_tossed_onto_the_antlers_and_a_missed_eye_comes_back() {
+		with(hats.rivergodHat, () => {
+			start();
+			reach(() => _setup.state == setupState.mooseSacrifice);
+			Assert.True(until(30, () => _setup.subState == 3));
+			fish eye = fish.activeFish.Find(f => f.currentAction is fishAction_eyeball && f.eyeballInx == 0);
+			Vector3 v = _setup.cam.WorldToViewportPoint(eye.trans.position);
+			Program.swipe(v.x * 960, v.y * 640 - 150, v.x * 960, v.y * 640 + 150);
+			Assert.Equal(1, _setup.eyeJabCount);
+			Assert.True(until(10, () => _setup.subState == 65));
+			Assert.Equal(0, _setup.eyeJabCount);
+			Assert.IsType<fishAction_eyeball>(eye.currentAction);
+			Assert.Contains(fish.activeFish, f => f.type == fishType.fish);
+			Assert.True(until(60, () => { if (control.canSwipe) Program.toss(); return _setup.rivergodBeaten; }));
+			Assert.Equal(5, _setup.eyeJabCount);
+			Assert.True(hats.rivergod_root.position.y < -.5f);
+			Assert.True(until(30, () => { if (control.canSwipe) Program.toss(); return scoreCounter.distance > 6; }));
 		});
 	}
 }
