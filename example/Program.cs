@@ -106,17 +106,23 @@ public static class Program {
 			Vector3 at = _setup.cam.WorldToViewportPoint(f.trans.position * 3 - was[(int)a[0]] * 2);
 			Vector3 dir = new Vector3(-Mathf.Sin(a[1] * Mathf.Deg2Rad), Mathf.Cos(a[1] * Mathf.Deg2Rad)) * .03f;
 			at.z = dir.z = 0;
+			// The fish ahead of f in the game's list, where they will be, and how many of the two grabs each takes (a
+			// grabbable eye takes the jab itself).
+			List<Vector3> ahead = new List<Vector3>();
+			List<int> takes = new List<int>();
+			foreach (fish c in fish.activeFish) {
+				if (c == f) break;
+				int k = live.IndexOf(c);
+				fishAction_throw t = c.currentAction as fishAction_throw;
+				Vector3 v = _setup.cam.WorldToViewportPoint(k >= 0 ? c.trans.position * 3 - was[k] * 2 : t != null ? c.trans.position + t.velocity * 2 : c.trans.position);
+				v.z = 0;
+				ahead.Add(v);
+				takes.Add(c.type == fishType.eyeball && grabbable(c) ? 2 : 1);
+			}
 			foreach (float o in new[] { 0, .9f, -.9f }) {
 				Vector3 s = at + dir * (o - 1), e = at + dir * (o + 1);
 				int before = 0;
-				foreach (fish c in fish.activeFish) {
-					if (c == f) break;
-					int k = live.IndexOf(c);
-					fishAction_throw t = c.currentAction as fishAction_throw;
-					Vector3 v = _setup.cam.WorldToViewportPoint(k >= 0 ? c.trans.position * 3 - was[k] * 2 : t != null ? c.trans.position + t.velocity * 2 : c.trans.position);
-					v.z = 0;
-					if (touch.pointLineDist(e, s, v) < control.touchDist) before += c.type == fishType.eyeball && grabbable(c) ? 2 : 1;
-				}
+				for (int j = 0; j < ahead.Count; j++) if (touch.pointLineDist(e, s, ahead[j]) < control.touchDist) before += takes[j];
 				if (before > 1) continue;
 				Input.SimFinger(true, new Vector2(s.x * Screen.width, s.y * Screen.height));
 				Engine.Frame();

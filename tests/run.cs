@@ -284,10 +284,10 @@ public class run {
 			Assert.Equal(0, _setup.eyeJabCount);
 			Assert.IsType<fishAction_eyeball>(eye.currentAction);
 			Assert.Contains(fish.activeFish, f => f.type == fishType.fish);
-			Assert.True(until(60, () => { if (control.canSwipe) Program.toss(); return _setup.rivergodBeaten; }));
+			Assert.True(until(60, () => { Program.toss(); return _setup.rivergodBeaten; }));
 			Assert.Equal(5, _setup.eyeJabCount);
 			Assert.True(hats.rivergod_root.position.y < -.5f);
-			Assert.True(until(30, () => { if (control.canSwipe) Program.toss(); return scoreCounter.distance > 6; }));
+			Assert.True(until(30, () => { Program.toss(); return scoreCounter.distance > 6; }));
 		});
 	}
 }
