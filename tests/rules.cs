@@ -200,7 +200,7 @@ public class rules {
 	public void a_bite_takes_half_a_vertex_and_the_next_goes_to_the_least_hurt_free_one_under_water() {
 		mooseVert[] keep = moose.mooseVerts;
 		int bites = moose.biteCount;
-		bloodPixel pix = moose.bloodPixels[9][9];
+		bloodPixel pix = moose.bloodPixels[9][9], edge = moose.bloodPixels[17][17];
 		try {
 			// above the water line; held by another fish; a triangle vertex (bitten last); two far ones
 			float[] ys = { -0.05f, -0.1f, -0.2f, -3f, -4f }, prio = { 2, 2, 2, 1, 1 };
@@ -220,10 +220,15 @@ public class rules {
 			Assert.Equal(2, moose.getNearestBitePos(Vector3.zero));
 			// nothing alive is free: the nearest eaten one is bitten again
 			Assert.Equal(3, moose.getNearestBitePos(Vector3.zero));
+			// a vertex at the texture's edge bleeds on the map's last pixel
+			moose.mooseVerts[0].UV = new Vector2(1, 1);
+			moose.addBiteSimple(0);
+			Assert.True(moose.bloodPixels[17][17].requiresUpdate);
 		} finally {
 			moose.mooseVerts = keep;
 			moose.biteCount = bites;
 			moose.bloodPixels[9][9] = pix;
+			moose.bloodPixels[17][17] = edge;
 		}
 	}
 

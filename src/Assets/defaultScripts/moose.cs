@@ -74,8 +74,8 @@ public class moose : MonoBehaviour
 		mooseVerts[biteInx].HP -= 50;
 		mooseVerts[biteInx].bitten = false;
 		
-		int x = (int)Mathf.Max(0,(bloodMapSimple.width  * UV.x));
-		int y = (int)Mathf.Max(0,(bloodMapSimple.height * UV.y));
+		int x = (int)Mathf.Clamp(bloodMapSimple.width  * UV.x, 0, bloodMapSimple.width - 1);
+		int y = (int)Mathf.Clamp(bloodMapSimple.height * UV.y, 0, bloodMapSimple.height - 1);
 		
 		bloodPixel pix = bloodPixels[y][x];
 		int state = 0;

@@ -1586,6 +1586,7 @@ public class _setup : MonoBehaviour
 					}
 					
 					time = Time.time;
+					JMProfiler.End();
 					return;
 				}
 				// if alarm has waned
@@ -2428,12 +2429,14 @@ public class _setup : MonoBehaviour
 						
 						mooseTrans.animation.CrossFade("swim_worried", 0.15f);
 						mooseTrans.animation.CrossFade("moose_tentacle_release", 0.05f);
+						JMProfiler.End();
 						return;
 					}
 					else if ( moose.biteCount > 0 || (Time.time - time > 0f) )
 					{
 						subState = 4;
 						subSubState = 0;
+						JMProfiler.End();
 						return;
 					}
 				}

@@ -120,7 +120,7 @@ public class scoreNew {
 			
 			newItem.number.guiText.text = (i+1).ToString();
 			
-			if( (i+1) == topPlayers.Count ){
+			if( (i+1) == 12 ){
 				newItem.line.go.SetActive(false);
 			}
 		}
@@ -138,7 +138,7 @@ public class scoreNew {
 			
 			posY -= 0.0515f*scaler.transform.localScale.y;
 
-			if( (i+1) == stats.Count ){
+			if( (i+1) == 12 ){
 				newItem.line.go.SetActive(false);
 			}
 		}

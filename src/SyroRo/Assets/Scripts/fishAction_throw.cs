@@ -361,6 +361,7 @@ public class fishAction_throw : fishAction
                                     }
 
                                     thisFish.currentAction = fishAction_impale.getNew(thisFish);
+                                    JMProfiler.End();
                                     return;
                                 }
                             }
@@ -374,6 +375,7 @@ public class fishAction_throw : fishAction
                                 _setup.state = setupState.mooseSwimming;
                             }
 
+                            JMProfiler.End();
                             return;
                         }
                         else
@@ -391,7 +393,7 @@ public class fishAction_throw : fishAction
                     }
                 }
 
-                if (missed == moose.currentHat.colliders.Count)
+                if (missed >= moose.currentHat.colliders.Count)
                 {
                     moose.currentHat.missed();
                     missed = -1;
@@ -463,6 +465,7 @@ public class fishAction_throw : fishAction
                     thisFish.addMiss();
                     thisFish.currentAction = fishAction_attack.getNew(thisFish);
                     scoreCounter.addMiss();
+                    JMProfiler.End();
                     return;
                 }
 
@@ -505,6 +508,7 @@ public class fishAction_throw : fishAction
                     thisFish.setType(fishType.eyeball);
                     thisFish.currentAction = fishAction_eyeball.getNew(thisFish, thisFish.eyeballParent);
                     scoreCounter.addMiss();
+                    JMProfiler.End();
                     return;
                 }
             }
@@ -524,6 +528,7 @@ public class fishAction_throw : fishAction
             {
                 fish.activeFish.Remove(thisFish);
                 fishAction.recycle(thisFish);
+                JMProfiler.End();
                 return;
             }
         }
