@@ -99,10 +99,10 @@ public class fishAction_attack : fishAction {
 
 		JMProfiler.Begin("getPos");
 
-		Vector3 boundsMin = _setup.cam.WorldToViewportPoint( _setup.mooseBody.position );
+		Vector3 mooseViewPos = _setup.cam.WorldToViewportPoint( _setup.mooseBody.position );
         Vector3 temp = new Vector3(Random.Range(0.15f, 0.85f),
 			Random.Range(0.15f, 0.65f),
-			boundsMin.z);
+			mooseViewPos.z);
         startPos = _setup.cam.ViewportToWorldPoint(temp);
 		
 		JMProfiler.End();

@@ -300,18 +300,18 @@ public class fishAction_throw : fishAction
 
                 for (int i = 0; i < moose.currentHat.colliders.Count; i++)
                 {
-                    bool hitClosePitch = true;
+                    bool canHitCollider = true;
                     if (moose.currentHat.canHitFromBelow())
                     {
                         if (moose.currentHat.colliders[i].position.y > fishPos.y)
                         {
-                            hitClosePitch = false;
+                            canHitCollider = false;
                         }
 
                     }
 
                     //don't collide with hats underwater.
-                    if ((moose.currentHat.colliders[i].position.y > -0.1f) && hitClosePitch)
+                    if ((moose.currentHat.colliders[i].position.y > -0.1f) && canHitCollider)
                     {
                         Vector3 collPos = moose.currentHat.colliders[i].position;
                         collPos[2] = 0;
@@ -319,9 +319,9 @@ public class fishAction_throw : fishAction
                         Vector3 collDir = moose.currentHat.colliders[i].up * 0.0175f;
                         collDir[2] = 0;
 
-                        bool hitClosePitch2 = false;
+                        bool forceHit = false;
 
-                        if (hitClosePitch2 || Vector3.Distance(collPos, fishPos) < moose.currentHat.collDist)
+                        if (forceHit || Vector3.Distance(collPos, fishPos) < moose.currentHat.collDist)
                         {
                             _setup.mooseTrans.animation["hat_bounce"].layer = 10;
                             _setup.mooseTrans.animation["hat_bounce"].weight = 1;

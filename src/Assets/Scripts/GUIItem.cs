@@ -130,8 +130,8 @@ public class GUIItem
     {
         Vector3 viewPos = _setup.cam.ViewportToScreenPoint(transform.position);
         viewPos.z = 0;
-        float closestVal = (Screen.width + Screen.height) / 2f;
-        float dist = closestVal * close;
+        float screenSize = (Screen.width + Screen.height) / 2f;
+        float dist = screenSize * close;
         if (guiText.enabled && Vector3.Distance(viewPos, control.touchPosition()) < dist)
         {
             return true;

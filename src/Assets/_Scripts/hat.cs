@@ -671,8 +671,8 @@ public class hat {
 			}
 			
 			// rotate
-			Vector3 dot = Vector3.Cross(swivel.forward, swivelDir);
-			swivelDir = -(Vector3.Cross(dot, swivel.forward).normalized);
+			Vector3 cross = Vector3.Cross(swivel.forward, swivelDir);
+			swivelDir = -(Vector3.Cross(cross, swivel.forward).normalized);
 			swivelDir = Vector3.Cross(swivel.forward, swivelDir);
 			
 			// kill sin wave

@@ -388,32 +388,32 @@ public class moose : MonoBehaviour
 		
 		
 		
-		Mesh mesh = new Mesh();
-		thisScript.mooseVertSkin.BakeMesh(mesh);
-		Vector3[] verticesAlt = mesh.vertices;
+		Mesh vertMapMesh = new Mesh();
+		thisScript.mooseVertSkin.BakeMesh(vertMapMesh);
+		Vector3[] vertMapVertices = vertMapMesh.vertices;
 		
-		Mesh mesh2 = new Mesh();
-		thisScript.mooseSkin.BakeMesh(mesh2);
+		Mesh skinMesh = new Mesh();
+		thisScript.mooseSkin.BakeMesh(skinMesh);
 		
-		Vector3[] verticesAlt2 = mesh2.vertices;
+		Vector3[] skinVertices = skinMesh.vertices;
 		
 		Vector2[] uvs = thisScript.mooseSkin.sharedMesh.uv;
 		
 		Color[] colors = thisScript.mooseVertSkin.sharedMesh.colors;
 		
-		mooseVerts = new mooseVert[verticesAlt.Length];
+		mooseVerts = new mooseVert[vertMapVertices.Length];
 		
 		List<int> triangleVerts = new List<int>();
 		triangleVerts.AddRange(thisScript.mooseVertSkin.sharedMesh.GetTriangles(0));
 		
-		for (int i = 0; i < verticesAlt.Length; i++) {
+		for (int i = 0; i < vertMapVertices.Length; i++) {
 			float closestDist = 10000000f;
 			int closestIndex = -1;
 			
-			for (int ii = 0; ii < verticesAlt2.Length; ii++) {
-				Vector3 v2 = thisScript.mooseVertSkin.transform.TransformPoint(new Vector3(verticesAlt[i].x,verticesAlt[i].y,verticesAlt[i].z));
+			for (int ii = 0; ii < skinVertices.Length; ii++) {
+				Vector3 v2 = thisScript.mooseVertSkin.transform.TransformPoint(new Vector3(vertMapVertices[i].x,vertMapVertices[i].y,vertMapVertices[i].z));
 				
-				float d = Vector3.Distance(thisScript.mooseSkin.transform.TransformPoint(verticesAlt2[ii]),v2);
+				float d = Vector3.Distance(thisScript.mooseSkin.transform.TransformPoint(skinVertices[ii]),v2);
 				
 				if (d < closestDist) {
 					closestDist = d;

@@ -57,22 +57,22 @@ public class touch {
 		}
 		
 		Vector3 drawPos = _setup.swipeCam.WorldToViewportPoint(positions[0]);
-		Vector3 drawPosAlt = _setup.swipeCam.WorldToViewportPoint(positions[1]);
-		Vector3 secondCheck = _setup.cam.WorldToViewportPoint(pos);
+		Vector3 prevDrawPos = _setup.swipeCam.WorldToViewportPoint(positions[1]);
+		Vector3 objPos = _setup.cam.WorldToViewportPoint(pos);
 
 		drawPos.z = 0;
-		drawPosAlt.z = 0;
-		secondCheck.z = 0;
+		prevDrawPos.z = 0;
+		objPos.z = 0;
 		
-		dir = drawPos - drawPosAlt;
-		float q = dir.magnitude;
+		dir = drawPos - prevDrawPos;
+		float swipeLength = dir.magnitude;
 		Vector3 dirN = dir.normalized;
 		
 		if (dirN.y > 0.5f || anyDir) {
-			if (q > 0.035) {
+			if (swipeLength > 0.035) {
 				inputDebug.box2.color = Color.green;
 				
-				float dist = pointLineDist(drawPos, drawPosAlt, secondCheck);
+				float dist = pointLineDist(drawPos, prevDrawPos, objPos);
 				if (dist < maxDist) {
 					inputDebug.box3.color = Color.green;
 					return true;

@@ -655,10 +655,10 @@ public class _setup : MonoBehaviour
     public static bool mouseInRect(GUIItem item)
     {
     	float radius = ((Screen.width + Screen.height) / 2f) * 0.05f;
-		Vector3 treasureBoxPosition = cam.ViewportToScreenPoint(item.transform.position);
-		treasureBoxPosition.z = 0;
+		Vector3 itemScreenPos = cam.ViewportToScreenPoint(item.transform.position);
+		itemScreenPos.z = 0;
 		
-		if ( Vector3.Distance(control.touchPosition(), treasureBoxPosition) < radius )
+		if ( Vector3.Distance(control.touchPosition(), itemScreenPos) < radius )
 		{
 			return true;
 		}
@@ -2816,32 +2816,32 @@ public class _setup : MonoBehaviour
 			
 			distanceCounter.guiText.text = distances[Mathf.Min(1000, (int)Mathf.Round(scoreCounter.distance * 100f))];
 			
-			Color lastColor = colors.lightGreen;
-			Color nextColor = colors.red;
+			Color recordColor = colors.lightGreen;
+			Color belowRecordColor = colors.red;
 		
 			if ( scoreCounter.distance > scoreCounter.bestDistance() )
 			{
-				if ( distanceCounter.guiText.color == nextColor && scoreCounter.bestDistance() > 0 )
+				if ( distanceCounter.guiText.color == belowRecordColor && scoreCounter.bestDistance() > 0 )
 				{
 					distanceBounceInx = 0;
 					distanceRecordBounceInx = 0;
 					recordTime = Time.time;
 				}
 				
-				distanceCounter.guiText.color = lastColor;
+				distanceCounter.guiText.color = recordColor;
 			}
 			else
 			{
-				distanceCounter.guiText.color = nextColor;
+				distanceCounter.guiText.color = belowRecordColor;
 			}
 			
 			if ( state != setupState.mooseDeadEaten && state != setupState.mooseDead )
 			{
-				Vector3 camP3 = new Vector3(mooseTrans.position.x, origY, mooseTrans.position.z) + new Vector3(-0.6f, -0.1f, 1.5f);
+				Vector3 swimCamPos = new Vector3(mooseTrans.position.x, origY, mooseTrans.position.z) + new Vector3(-0.6f, -0.1f, 1.5f);
 				if ( moose.mooseState != setupState.mooseSwimming )
 				{
 					JMProfiler.Begin("startAttack");
-					if ( Vector3.Distance(cameraParent.transform.position, camP3) < 0.1f )
+					if ( Vector3.Distance(cameraParent.transform.position, swimCamPos) < 0.1f )
 					{
 						scoreCounter.reset();
 						moose.mooseState = setupState.mooseSwimming;
@@ -2858,7 +2858,7 @@ public class _setup : MonoBehaviour
 
 				if ( doStable )
 				{
-					cameraParent.transform.position = Vector3.Lerp(cameraParent.transform.position, camP3, Time.deltaTime * 5);
+					cameraParent.transform.position = Vector3.Lerp(cameraParent.transform.position, swimCamPos, Time.deltaTime * 5);
 				}
 			}
 		}
