@@ -27,7 +27,7 @@ public class AudioPool
         GameObject g = new GameObject();
         g.name = "Audio Pool Src";
         g.transform.parent = root;
-        sources.Add(g.AddComponent<AudioSource>() as AudioSource);
+        sources.Add(g.AddComponent<AudioSource>());
         int ind = sources.Count - 1;
 
         //by default, the source loop is off, and it ignores the pause state

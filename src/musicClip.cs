@@ -18,7 +18,7 @@ public class musicClip
         GameObject g = new GameObject();
         g.transform.parent = GameObject.Find("__audio").transform;
         g.name = "music_src";
-        src = g.AddComponent<AudioSource>() as AudioSource;
+        src = g.AddComponent<AudioSource>();
         src.clip = _clip;
         src.playOnAwake = false;
         src.loop = true;

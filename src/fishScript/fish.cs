@@ -466,7 +466,7 @@ public class fish {
 			addAllFish++;
 			
 			if (addAllFish % 5 == 0) {
-				int fishInx = (int)((double)addAllFish / 5);
+				int fishInx = addAllFish / 5;
 				
 				if (fishInx < fishList.Count) {
 					JMProfiler.Begin("addFish");

@@ -507,7 +507,7 @@ public class difficulty : MonoBehaviour
                 {
                     touchVec = control.touchPosition() - touchVecStart;
                     touchVecStart = control.touchPosition();
-                    touchVecX = Mathf.Lerp(touchVecX, touchVec.x / ((float)Screen.width), Time.deltaTime * 25.0f);
+                    touchVecX = Mathf.Lerp(touchVecX, touchVec.x / Screen.width, Time.deltaTime * 25.0f);
                 }
                 moveBar();
             }

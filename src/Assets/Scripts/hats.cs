@@ -235,8 +235,8 @@ public class pSys {
 			float ringSize = 10.0f;
 			float curRingSize = Mathf.Min( (float)count, ringSize );
 			for (int ii = 1; ii <= count; ii++) {
-				float xComponent = Mathf.Sin(0.017453292f*pAngle);
-				float yComponent = Mathf.Cos(0.017453292f*pAngle);
+				float xComponent = Mathf.Sin(Mathf.Deg2Rad*pAngle);
+				float yComponent = Mathf.Cos(Mathf.Deg2Rad*pAngle);
 				Vector3 iVelocity = new Vector3( xComponent, yComponent, 0.0f ) *
 										UnityEngine.Random.Range(speed*0.85f, speed) * speedMult * speedMult2;
 				this.pe.Emit( 

@@ -434,7 +434,6 @@ public class moose : MonoBehaviour
 	
 	public static void bakeMesh() {
 		JMProfiler.Begin("bakeMesh");
-		var tick = Time.realtimeSinceStartup;
 		
 		for (int i = 0, ni = boneMatrices.Length;  i < ni; i++) {
 			boneMatrices[i] = bones[i].localToWorldMatrix * bindPoses[i];

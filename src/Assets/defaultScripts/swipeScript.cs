@@ -188,7 +188,7 @@ public class touch {
 		}
 		else if (comboInx < 0) {
 			control.comboInx++;
-			if (control.comboInx >= 250)
+			if (control.comboInx >= control.comboCheck.Length)
 				control.comboInx = 0;
 			control.comboCheck[control.comboInx] = -1;
 			comboInx = control.comboInx;

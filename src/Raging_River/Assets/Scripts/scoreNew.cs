@@ -73,8 +73,7 @@ public class scoreNew {
 				GUIItem.touchingItems.Add( wwwRefresh );
 			}
 
-			GUIItem b = GUIItem.touchingItem();
-			return b;
+			return GUIItem.touchingItem();
 		}
 		return null;
 	}
@@ -774,7 +773,7 @@ public class scoreNew {
 			else if( subState == 31 ){ // DONE
 				nameField.move();
 			}
-			else if( subState == 32 ){ // ENTERED NAME!!!
+			else if( subState == scoreNewSubState.animUpward ){ // ENTERED NAME!!!
 				
 				stats[0].value1.transform.localScale = Vector3.zero;
 				stats[0].value1.guiText.text = saveData.data.saveName;
@@ -786,7 +785,7 @@ public class scoreNew {
 				
 				JManalytics.nameChange();
 			}
-			else if( subState == 33 ){ // BACK BUTTON
+			else if( subState == scoreNewSubState.animLeft ){ // BACK BUTTON
 				subState = 0;
 				wwwState = -100;
 			}
