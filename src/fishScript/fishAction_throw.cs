@@ -319,9 +319,7 @@ public class fishAction_throw : fishAction
                         Vector3 collDir = moose.currentHat.colliders[i].up * 0.0175f;
                         collDir[2] = 0;
 
-                        bool forceHit = false;
-
-                        if (forceHit || Vector3.Distance(collPos, fishPos) < moose.currentHat.collDist)
+                        if (Vector3.Distance(collPos, fishPos) < moose.currentHat.collDist)
                         {
                             _setup.mooseTrans.animation["hat_bounce"].layer = 10;
                             _setup.mooseTrans.animation["hat_bounce"].weight = 1;
